@@ -1,0 +1,31 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Builds the WCF channel to the application server: valueA is the host name, valueB the port.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        #region "VARIABLES"
+        private readonly T channel;
+        #endregion
+
+        #region "METODOS"
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress(string.Format("net.tcp://{0}:{1}/", valueA, valueB)));
+            this.channel = factory.CreateChannel();
+        }
+
+        /// <summary>
+        /// The contract channel; it also implements IClientChannel.
+        /// </summary>
+        public T Channel
+        {
+            get { return this.channel; }
+        }
+        #endregion
+    }
+}
