@@ -57,9 +57,9 @@ namespace Kactus.ServiceBridge
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A result of 1 counts as a failed relogin. ProgramLogin returns 0 after its own
-            // communication or timeout error, so that case does not throw here.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A result of 1 counts as a failed relogin. ProgramLogin's own communication or
+            // timeout error returns 0 with 0 in the data out, and counts as failed too.
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
               throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
@@ -72,6 +72,8 @@ namespace Kactus.ServiceBridge
             g_valueA = valueA;
             g_valueB = valueB;
             ServiceWrapper<IKactusServiceContract> comWrapper = new ServiceWrapper<IKactusServiceContract>(valueA, valueB);
+            if (this.com != null)
+                ((IClientChannel)this.com).Abort();
             this.com = comWrapper.Channel;
         }
 
