@@ -13,7 +13,7 @@ namespace Kactus.ServiceBridge
         /// <summary>
         /// Must be called first; the other members use the channel it creates.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         #region "WCF INTERFAZ IKactusServiceBridge"
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);

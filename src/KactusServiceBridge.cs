@@ -40,8 +40,8 @@ namespace Kactus.ServiceBridge
         /// Connection arguments kept by Set_Appserver so InicializaServer can rebuild the channel
         /// with the same values.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         #endregion
         #region "METODOS"
 
@@ -56,7 +56,7 @@ namespace Kactus.ServiceBridge
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             // A result of 1 counts as a failed relogin. ProgramLogin's own communication or
             // timeout error returns 0 with 0 in the data out, and counts as failed too.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
@@ -67,11 +67,11 @@ namespace Kactus.ServiceBridge
         /// Stores the arguments before building the channel so a later relogin can reuse them even
         /// if building throws.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<IKactusServiceContract> comWrapper = new ServiceWrapper<IKactusServiceContract>(valueA, valueB);
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            ServiceWrapper<IKactusServiceContract> comWrapper = new ServiceWrapper<IKactusServiceContract>(pStServidor, pStPuerto);
             if (this.com != null)
                 ((IClientChannel)this.com).Abort();
             this.com = comWrapper.Channel;

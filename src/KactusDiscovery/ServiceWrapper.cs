@@ -3,7 +3,7 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Builds the WCF channel to the application server: valueA is the host name, valueB the port.
+    /// Builds the WCF channel to the application server at pStServidor:pStPuerto.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -12,10 +12,10 @@ namespace KactusDiscovery
         #endregion
 
         #region "METODOS"
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress(string.Format("net.tcp://{0}:{1}/", valueA, valueB)));
+                new EndpointAddress(string.Format("net.tcp://{0}:{1}/", pStServidor, pStPuerto)));
             this.channel = factory.CreateChannel();
         }
 
