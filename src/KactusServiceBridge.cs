@@ -1,7 +1,6 @@
 using System;
 using Midas;
 using System.Runtime.InteropServices;
-using System.Net.NetworkInformation;
 using System.ServiceModel;
 using KactusDiscovery;
 using Kactus.ServiceBridge.ServiceReference;
@@ -495,8 +494,7 @@ namespace Kactus.ServiceBridge
             try
             {
                 object[] vData = (object[])pDataIN;
-                int retorno = this.com.GenerarRMT(vData);
-                return retorno;
+                return this.com.GenerarRMT(vData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
